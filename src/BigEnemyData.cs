@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public class BigEnemyData : EnemyData
+{
+	[Header("во сколько раз уменьшается отталкивающий эффект")]
+	public float MovementDecreaser;
+}

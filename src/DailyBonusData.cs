@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public class DailyBonusData : ScriptableObject
+{
+	public int[] DailyBonusCoins;
+
+	public int TotalDailyBonusDays;
+}
