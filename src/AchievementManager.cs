@@ -2,6 +2,11 @@ using GooglePlayGames;
 using System;
 using UnityEngine;
 
+public enum AchievementType
+{
+    EarnPoints, EarnCoins, KillEnemies, BombEnemies, BowEnemies, AxeEnemies, SwordEnemies, MapChest, RetentionChest, BuildTower
+}
+
 /// <summary>
 /// Wrapper over Play Games achievements. Opening the UI asks the player to sign in, but increments
 /// are dropped when no user is signed in.

@@ -82,7 +82,7 @@ public class Cloud : MonoBehaviour
 
     void _setRandomSprite()
     {
-        if (LevelController.Instance.CurrentSeason == Seasons.Default)
+        if (LevelController.Instance.CurrentSeason == Seasons.Classic)
         {
             // With one or zero sprites the prefab's own sprite is kept.
             if (Sprites.Length > 1)

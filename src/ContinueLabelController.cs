@@ -1,7 +1,6 @@
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
-using Supersonic;
 
 /// <summary>
 /// Offer to continue the round by watching a rewarded video, counting down 8 seconds.

@@ -2,8 +2,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
-using ChartboostSDK;
-using Supersonic;
 
 /// <summary>
 /// Seven-day chest calendar shown in two layouts; the Horizontal and Vertical arrays are parallel

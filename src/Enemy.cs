@@ -2,6 +2,22 @@ using System;
 using System.Collections;
 using UnityEngine;
 
+/// <summary>
+/// In the order LevelController.SpawnEnemy picks them.
+/// </summary>
+public enum EnemyType
+{
+    Simple, Axe, Shield, Bomb, Big
+}
+
+/// <summary>
+/// The value indexes Enemy.EmotionHolders.
+/// </summary>
+public enum EnemyEmotionType
+{
+    NearDeath, PlayerDeath, BigPunched, EnemyDeath, PlayerApproaching
+}
+
 public class Enemy : MonoBehaviour
 {
     private float _endScaleY;
@@ -709,7 +725,7 @@ private void _die()
     // others.
     EnemySkin.GetComponent<Collider2D>().isTrigger = true;
     IsDead = true;
-    EnemySprite.sprite = LevelController.Instance.CurrentSeason == Season.Summer ? DeathSprite : DeathSprite2;
+    EnemySprite.sprite = LevelController.Instance.CurrentSeason == Seasons.Classic ? DeathSprite : DeathSprite2;
 
     LevelController.Instance.SpawnCollectedCoins<Enemy>(transform.position);
 
@@ -727,7 +743,7 @@ private void _die()
     }
     AskForEmotion(EnemyEmotionType.EnemyDeath, 15);
     GameController.Instance.AddDeath();
-    SoundController.Instance.PlaySound(type == EnemyType.Big ? SoundType.EnemyDieSmallAnother : SoundType.EnemyDieSmall);
+    SoundController.Instance.PlaySound(type == EnemyType.Big ? SoundType.BigOrcDeath : SoundType.SmallOrcDeath);
     AchievementManager.IncrementAchievement(AchievementType.KillEnemies, 1);
 }
 

@@ -2,11 +2,8 @@ using UnityEngine;
 using System.Collections;
 using System;
 using System.Collections.Generic;
-using Facebook.Unity;
 using GooglePlayGames;
 using GooglePlayGames.BasicApi;
-using GooglePlayGames.BasicApi.SavedGame;
-using UnityEngine.SocialPlatforms;
 
 /// <summary>
 /// Контроллер игры. 

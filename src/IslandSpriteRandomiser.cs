@@ -29,11 +29,11 @@ public class IslandSpriteRandomiser : MonoBehaviour
     #region Methods
 
     /// <summary>
-    /// Seasons other than Summer and Japan keep the current sprite.
+    /// Seasons other than Classic and Japan keep the current sprite.
     /// </summary>
     void _chooseSprite()
     {
-        if (LevelController.Instance.CurrentSeason == Seasons.Summer)
+        if (LevelController.Instance.CurrentSeason == Seasons.Classic)
         {
             int number = Random.Range(0, Sprites.Length);
             Renderer.sprite = Sprites[number];

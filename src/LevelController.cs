@@ -3,12 +3,12 @@ using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
-/// Stored in PlayerPrefs as its integer value, so None must stay 0 and Japan 1; reordering or
+/// Stored in PlayerPrefs as its integer value, so Classic must stay 0 and Japan 1; reordering or
 /// inserting members changes what saved games load as.
 /// </summary>
 public enum Seasons
 {
-    None, Japan
+    Classic, Japan
 }
 
 /// <summary>
@@ -75,7 +75,7 @@ public class LevelController : MonoBehaviour
     public void ChangeSeason(Seasons newSeasonType)
     {
         CurrentSeason = newSeasonType;
-        if (CurrentSeason == Seasons.None)
+        if (CurrentSeason == Seasons.Classic)
         {
             PlayerPrefs.SetInt(SEASON_STRING, 0);
         }else if(CurrentSeason == Seasons.Japan)

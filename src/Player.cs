@@ -3,6 +3,14 @@ using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
+/// Sword to Bomb take 0 to 4: a chest picks its bonus by that number.
+/// </summary>
+public enum BonusType
+{
+    Sword, Axe, Bow, Shield, Bomb, None, Rage
+}
+
+/// <summary>
 /// Drives the hop cycle: each tap spends power, pushes the body forward and runs a zero-gravity
 /// flight window, while landings on islands, towers, chests and falling bricks refill power and
 /// play the squash-and-jump animation.
