@@ -6,7 +6,7 @@ using System.Linq;
 using System.Reflection;
 using UnityEngine;
 
-public static class Program
+public static class Host
 {
     public static void Main()
     {
