@@ -46,10 +46,10 @@ public static class Host
                 Click(words[1], words.Skip(2).ToArray());
                 break;
             case "collide":
-                Collide(words[1], words[2], float.Parse(words[3]), float.Parse(words[4]));
+                Collide(Find(words[1]), Find(words[2]), float.Parse(words[3]), float.Parse(words[4]));
                 break;
             case "trigger":
-                Trigger(words[1], words[2]);
+                Trigger(Find(words[1]), Find(words[2]));
                 break;
             case "wait":
                 Engine.Step(float.Parse(words[1]));
@@ -92,17 +92,15 @@ public static class Host
         return type.IsEnum ? Enum.Parse(type, text) : Convert.ChangeType(text, type, CultureInfo.InvariantCulture);
     }
 
-    /// <summary>A contact: A gets the normal (nx, ny), B its opposite.</summary>
-    public static void Collide(string a, string b, float nx, float ny)
+    /// <summary>A contact: the first object gets the normal (nx, ny), the second its opposite.</summary>
+    public static void Collide(GameObject first, GameObject second, float nx, float ny)
     {
-        GameObject first = Find(a), second = Find(b);
         first.SendMessage("OnCollisionEnter2D", new Collision2D(second, new Vector2(nx, ny)));
         second.SendMessage("OnCollisionEnter2D", new Collision2D(first, new Vector2(-nx, -ny)));
     }
 
-    public static void Trigger(string a, string b)
+    public static void Trigger(GameObject first, GameObject second)
     {
-        GameObject first = Find(a), second = Find(b);
         first.SendMessage("OnTriggerEnter2D", second.GetComponentInChildren<Collider2D>());
         second.SendMessage("OnTriggerEnter2D", first.GetComponentInChildren<Collider2D>());
     }

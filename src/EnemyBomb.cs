@@ -16,10 +16,9 @@ public class EnemyBomb : MonoBehaviour
 
     private void OnCollisionEnter2D(Collision2D collider)
     {
-        // Other bombs are skipped by name, so touching another EnemyBomb does not set this one
-        // off; a renamed instance (e.g. a "(Clone)" suffix) would not match.
+        // Other bombs are skipped, so touching another EnemyBomb does not set this one off.
         if (collider.gameObject.tag == "Chest" || collider.gameObject.tag == "ThrowingWeapon"
-            || (collider.gameObject.tag == "Enemy" && collider.gameObject.name!="EnemyBomb"))
+            || (collider.gameObject.tag == "Enemy" && collider.gameObject.GetComponent<EnemyBomb>() == null))
         {
             _explode();
         }

@@ -27,6 +27,7 @@ public abstract class GameTest : IDisposable
         Engine.Quit();
         Console.SetOut(console);
         File.Delete(prefsFile);
+        Assert.DoesNotContain("Exception: ", Output.ToString());
     }
 
     /// <summary>A later launch: today's daily bonus is taken and the princess was seen this launch.</summary>

@@ -102,7 +102,7 @@ public class PlayTests : GameTest
             Engine.Step(0.6f);
         }
 
-        Host.Collide("Player", "IslandStart", 0, 1);
+        Host.Collide(Player.Instance.gameObject, GameObject.Find("IslandStart"), 0, 1);
         Engine.Step(0.06f);
         Assert.True(Player.Instance.PlayerSkin.transform.localScale.y < 1);
         float fall = body.velocity.y;
@@ -120,7 +120,7 @@ public class PlayTests : GameTest
         var body = Player.Instance.GetComponent<Rigidbody2D>();
         Tap();
         float before = body.velocity.y;
-        Host.Collide("Player", "IslandStart", -1, 0);
+        Host.Collide(Player.Instance.gameObject, GameObject.Find("IslandStart"), -1, 0);
         Assert.Equal(before + GameData.Instance.Player.JumpForce, body.velocity.y, 3);
     }
 

@@ -4,7 +4,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
-using System.Runtime.ExceptionServices;
 
 namespace UnityEngine
 {
@@ -75,7 +74,10 @@ namespace UnityEngine
             return default;
         }
 
-        /// <summary>Calls the named method, private too, on every MonoBehaviour of this object.</summary>
+        /// <summary>
+        /// Calls the named method, private too, on every MonoBehaviour of this object; an exception
+        /// in one is logged and the others still get the message.
+        /// </summary>
         public void SendMessage(string methodName, object value = null)
         {
             foreach (var behaviour in components.OfType<MonoBehaviour>().ToArray())
@@ -88,7 +90,7 @@ namespace UnityEngine
                 }
                 catch (TargetInvocationException e)
                 {
-                    ExceptionDispatchInfo.Capture(e.InnerException).Throw();
+                    Debug.LogException(e.InnerException);
                 }
             }
         }
