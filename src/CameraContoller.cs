@@ -272,9 +272,9 @@ public class CameraContoller : MonoBehaviour
         }
         else if (heightDelta < -_maxHeightDelta * 0.3f)
         {
-            // Below the zone this subtracts +0.9 rather than adding it back; with max 3 and a
-            // delta of -2, speedY is (-2-0.9)*5 = -14.5.
-            speedY = (heightDelta - _maxHeightDelta * 0.3f) * 5;
+            // Below the zone the speed grows from its lower edge; with max 3 and a delta of -2,
+            // speedY is (-2+0.9)*5 = -5.5.
+            speedY = (heightDelta + _maxHeightDelta * 0.3f) * 5;
         }
 
         // Vertical correction is applied only while the camera is moving horizontally.

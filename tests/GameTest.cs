@@ -46,6 +46,10 @@ public abstract class GameTest : IDisposable
         Engine.Step(Engine.FrameTime);
     }
 
+    /// <summary>The player falls into the death zone.</summary>
+    protected static void Die() =>
+        Host.Trigger(Player.Instance.GetComponentInChildren<BonusItem>().gameObject, GameObject.Find("DeathZone"));
+
     protected static T Find<T>() where T : UnityEngine.Object => UnityEngine.Object.FindObjectOfType<T>();
     protected static GameController Game => GameController.Instance;
     protected static UIController UI => UIController.Instance;
