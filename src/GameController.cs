@@ -617,10 +617,10 @@ public class GameController : MonoBehaviour
     private  void _setLastActiveSkin()
     {
         int skinNumber = PlayerPrefs.GetInt(LAST_SKIN_PREFS, 0);
+        uiController.GetSkinsData();
         // Skin 0 skips the gallery search and only gets the default trail.
         if (skinNumber != 0)
         {
-            uiController.GetSkinsData();
             var gelleryElements = uiController.CharactersGallery.GetComponentsInChildren<GalleryElement>();
 
 

@@ -19,6 +19,8 @@ public abstract class GameTest : IDisposable
         Environment.SetEnvironmentVariable("PLAYERPREFS_FILE", prefsFile);
         Console.SetOut(Output);
         UnityEngine.Random.InitState(7);
+        Engine.SetScreen(1280, 720);
+        SystemInfo.systemMemorySize = 2048;
         GooglePlayGames.PlayGamesPlatform.Instance.SignOut();
     }
 

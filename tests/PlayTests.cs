@@ -125,6 +125,23 @@ public class PlayTests : GameTest
     }
 
     [Fact]
+    public void TheCameraResizesOnTheFirstMoveAndFollowsDownFromItsDeadZone()
+    {
+        PlayerPrefs.SetInt("TowerLevel", 2);
+        Launch();
+        var camera = CameraContoller.Instance;
+        Assert.Equal(12, Game.mainCamera.orthographicSize, 3);
+        Tap();
+        Engine.Step(0.6f);
+        Assert.Equal(10, Game.mainCamera.orthographicSize, 1);
+
+        float edge = camera.transform.position.y - GameData.Instance.Camera.HeighDeltaTop - 0.9f;
+        Player.Instance.transform.position = new Vector3(Player.Instance.transform.position.x, edge - 0.1f, 0);
+        Engine.Step(Engine.FrameTime);
+        Assert.InRange(camera.VerticalSpeed, -1, 0);
+    }
+
+    [Fact]
     public void AMoveThatWouldLeaveNoPowerIsRefused()
     {
         Launch();
