@@ -155,7 +155,7 @@ public class CombatTests : GameTest
         var falling = Spawn(LevelController.Instance.SimpleEnemy, 5);
         var milled = Spawn(LevelController.Instance.BigEnemy, 8);
         Host.Trigger(falling.gameObject, GameObject.Find("DeathZone"));
-        Host.Trigger(milled.gameObject, Object.Instantiate(LevelController.Instance.Mill).GetComponentInChildren<MillPart>().gameObject);
+        Host.Trigger(milled.gameObject, Object.Instantiate(LevelController.Instance.Mill, new Vector3(8, 1, 0), Quaternion.identity).GetComponentInChildren<MillPart>().gameObject);
         Assert.True(falling.IsDead && milled.IsDead);
     }
 

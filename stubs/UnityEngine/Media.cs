@@ -8,11 +8,10 @@ namespace UnityEngine
     {
         public float orthographicSize = 5;
         public RenderTexture targetTexture;
-        public int renderCount;
 
         public static Camera main => FindObjectsOfType<Camera>().FirstOrDefault(c => c.gameObject.tag == "MainCamera");
 
-        public void Render() => renderCount++;
+        public void Render() { }
 
         /// <summary>Orthographic mapping of a screen point to the world around the camera.</summary>
         public Vector3 ScreenToWorldPoint(Vector3 position)
@@ -39,10 +38,9 @@ namespace UnityEngine
     public class Animator : Behaviour
     {
         public RuntimeAnimatorController runtimeAnimatorController;
-        public int playedState;
 
         public static int StringToHash(string name) => name.Aggregate(17, (h, c) => h * 31 + c);
-        public void Play(int stateNameHash) => playedState = stateNameHash;
+        public void Play(int stateNameHash) { }
         public void SetTrigger(int id) { }
         public void ResetTrigger(string name) { }
     }
@@ -50,11 +48,11 @@ namespace UnityEngine
     public class ParticleSystem : Component
     {
         public float duration = 1;
-        public bool isPlaying, isPaused;
+        public bool isPlaying;
 
-        public void Play(bool withChildren = true) => Each(withChildren, p => { p.isPlaying = true; p.isPaused = false; });
-        public void Stop(bool withChildren = true) => Each(withChildren, p => { p.isPlaying = false; p.isPaused = false; });
-        public void Pause(bool withChildren = true) => Each(withChildren, p => { p.isPlaying = false; p.isPaused = true; });
+        public void Play(bool withChildren = true) => Each(withChildren, p => p.isPlaying = true);
+        public void Stop(bool withChildren = true) => Each(withChildren, p => p.isPlaying = false);
+        public void Pause() => isPlaying = false;
 
         private void Each(bool withChildren, System.Action<ParticleSystem> action)
         {
@@ -90,10 +88,7 @@ namespace UnityEngine
 
     public class Sprite : Object { }
 
-    public class TextMesh : Component
-    {
-        public string text;
-    }
+    public class TextMesh : Component { }
 
     public class Texture : Object
     {
