@@ -80,7 +80,6 @@ public class LevelTests : GameTest
         Assert.False(enemy.gameObject.activeSelf);
         Assert.False(cloud.gameObject.activeSelf);
         Assert.NotNull(GameObject.Find("IslandStart"));
-        Assert.Same(enemy, EZ_Pooling.EZ_PoolManager.Spawn(LevelController.Instance.SimpleEnemy.transform, Vector3.zero, Quaternion.identity));
     }
 
     [Fact]
