@@ -283,15 +283,14 @@ public static class GameScene
 
     private static GameObject[] Contents(GameObject land) => new[]
     {
-        Content(land, "Enemies", Marker(EnemyType.Simple), Marker(EnemyType.Axe)),
-        Content(land, "Guards", Marker(EnemyType.Shield), Marker(EnemyType.Big)),
+        Content(land, "Enemies", EnemyType.Simple, EnemyType.Axe),
+        Content(land, "Guards", EnemyType.Shield, EnemyType.Big),
         Content(land, "Treasure", typeof(Chest), typeof(Coin)),
         Content(land, "Bomber", typeof(EnemyBomb), typeof(Coin)),
         Content(land, "MillContent", typeof(Mill)),
     };
 
-    private static object Marker(EnemyType type) => type;
-
+    /// <summary>Markers are enemy types or the types of the other content scripts.</summary>
     private static GameObject Content(GameObject land, string name, params object[] markers)
     {
         var content = Closed(Add(land, name));
