@@ -94,9 +94,13 @@ public class LevelTests : GameTest
 
         var island = Object.Instantiate(LevelController.Instance.Patterns[0], new Vector3(20, 0, 0), Quaternion.identity).GetComponent<Pattern>().LeftIsland;
         var mill = Object.Instantiate(LevelController.Instance.Mill, new Vector3(30, 0, 0), Quaternion.identity);
+        var saw = Object.Instantiate(LevelController.Instance.IslandPrefabs[0], new Vector3(40, 0, 0), Quaternion.identity)
+            .GetComponent<Island>().Decorations.Single(d => d.name == "Saw");
+        saw.SetActive(true);
         Engine.Step(2.2f);
         Assert.NotEqual(0, island.GetComponent<Rigidbody2D>().velocity.y);
         Assert.Equal(GameData.Instance.Mill.MillRotationSpeed, mill.GetComponent<Rigidbody2D>().angularVelocity, 3);
+        Assert.Equal(-saw.GetComponent<Rotator>().RotationSpeed, saw.GetComponent<Rigidbody2D>().angularVelocity, 3);
 
         Host.Trigger(mill.GetComponentInChildren<MillPart>().gameObject, Player.Instance.gameObject);
         Assert.True(Player.Instance.IsDead);
