@@ -39,6 +39,10 @@ public static class GameScene
     }
 
     private static T Get<T>(GameObject parent, string name) where T : Component => Add(parent, name, typeof(T)).GetComponent<T>();
+    private static T Get<T>(Component parent, string name) where T : Component => Get<T>(parent.gameObject, name);
+
+    /// <summary>An inactive child holding T, as a window or label that starts closed.</summary>
+    private static T Closed<T>(GameObject parent, string name) where T : Component => Closed(Add(parent, name, typeof(T))).GetComponent<T>();
 
     private static GameObject[] Many(GameObject parent, string name, int count, params Type[] components) =>
         Enumerable.Range(0, count).Select(i => Add(parent, name + i, components)).ToArray();
@@ -161,7 +165,7 @@ public static class GameScene
         Box(zone.gameObject, 6, 6, true);
         zone.Bomb = level.BombEnemy.GetComponent<EnemyBomb>();
         zone.Bomber = level.BombEnemy.GetComponent<Enemy>();
-        zone.BombBloomSprite = Get<SpriteRenderer>(zone.gameObject, "BombBloom");
+        zone.BombBloomSprite = Get<SpriteRenderer>(zone, "BombBloom");
 
         level.Chest = Add(prefabs, "Chest", 0, 0, "Chest", typeof(Chest));
         Body(level.Chest, 1);
@@ -220,12 +224,12 @@ public static class GameScene
         Box(Add(null, "RecordIndicator", 0, 0, "Untagged", typeof(RecordIndicator)), 1, 20, true);
 
         level.LevelFinger = Add(level.gameObject, "LevelFinger", typeof(LevelFInger));
-        level.LevelText = Get<UILabel>(level.gameObject, "LevelText").gameObject;
+        level.LevelText = Get<UILabel>(level, "LevelText").gameObject;
         level.TowerFinger = Add(level.gameObject, "TowerFinger", typeof(TowerFinger));
         var logo = Add(level.gameObject, "Logo", typeof(Logo)).GetComponent<Logo>();
         logo._rigidbody = Body(logo.gameObject, 0);
-        logo.ps1 = Get<ParticleSystem>(logo.gameObject, "ps1");
-        logo.ps2 = Get<ParticleSystem>(logo.gameObject, "ps2");
+        logo.ps1 = Get<ParticleSystem>(logo, "ps1");
+        logo.ps2 = Get<ParticleSystem>(logo, "ps2");
         game.Logo = logo;
     }
 
@@ -386,13 +390,13 @@ public static class GameScene
             galleryElement.Lock = Add(element, "Lock");
         }
 
-        var seasons = Closed(Add(uiRoot, "SeasonsGallery", typeof(SeasonsGallery))).GetComponent<SeasonsGallery>();
+        var seasons = Closed<SeasonsGallery>(uiRoot, "SeasonsGallery");
         ui.SeasonsGallery = seasons.gameObject;
         seasons.PlayObject = Add(ui.SeasonsGallery, "Play");
         seasons.BuyObject = Add(ui.SeasonsGallery, "Buy");
         seasons.CurrentSeasonLabel = Get<UILabel>(ui.SeasonsGallery, "SeasonLabel");
 
-        var settings = Closed(Add(uiRoot, "SettingsWindow", typeof(SettingsWindow))).GetComponent<SettingsWindow>();
+        var settings = Closed<SettingsWindow>(uiRoot, "SettingsWindow");
         ui.SettingsWindow = settings.gameObject;
         settings.Horizontal = Add(ui.SettingsWindow, "Horizontal");
         settings.Vertical = Add(ui.SettingsWindow, "Vertical");
@@ -409,7 +413,7 @@ public static class GameScene
         settings.GCVertical = Add(settings.Vertical, "GC");
         settings.GPGSVertical = Add(settings.Vertical, "GPGS");
 
-        var roulette = Closed(Add(uiRoot, "RouletteWindow", typeof(NewRoulette))).GetComponent<NewRoulette>();
+        var roulette = Closed<NewRoulette>(uiRoot, "RouletteWindow");
         ui.RouletteWindow = roulette.gameObject;
         roulette.ActiveSectors = Many(ui.RouletteWindow, "Sector", 6, typeof(UISprite)).Select(s => s.GetComponent<UISprite>()).ToArray();
         roulette.Heads = Many(ui.RouletteWindow, "Head", 6, typeof(UISprite)).Select(s => s.GetComponent<UISprite>()).ToArray();
@@ -421,15 +425,15 @@ public static class GameScene
         roulette.FinalHeadPosition = Add(ui.RouletteWindow, "FinalHeadPosition");
 
         var slots = Add(uiRoot, "SlotMachine", typeof(Roulette)).GetComponent<Roulette>();
-        slots.CostLabel = Get<UILabel>(slots.gameObject, "Cost");
+        slots.CostLabel = Get<UILabel>(slots, "Cost");
         slots.Price = Add(slots.gameObject, "Price");
         slots.Finger = Add(slots.gameObject, "Finger");
-        slots.FallingSkin = Get<SpriteRenderer>(slots.gameObject, "FallingSkin");
+        slots.FallingSkin = Get<SpriteRenderer>(slots, "FallingSkin");
         slots.SlotMachineAnimator = slots.gameObject.AddComponent<Animator>();
         slots.FinalHeadPosition = Add(slots.gameObject, "FinalHeadPosition", 0, 1, "Untagged");
 
         // Daily bonus: seven slots in each layout.
-        var daily = Closed(Add(uiRoot, "DailyBonusWindow", typeof(DailyBonusWindow))).GetComponent<DailyBonusWindow>();
+        var daily = Closed<DailyBonusWindow>(uiRoot, "DailyBonusWindow");
         ui.DailyWindow = daily;
         daily.BG = daily.gameObject.AddComponent<UISprite>();
         daily.Horizontal = Add(daily.gameObject, "Horizontal");
@@ -459,19 +463,19 @@ public static class GameScene
         daily.VerticalFX = Get<ParticleSystem>(daily.Vertical, "FX");
 
         // Friends' scores board and its row template.
-        ui.FacebookWindow = Closed(Add(uiRoot, "FacebookRatingsWindow", typeof(FacebookRatingsWindow))).GetComponent<FacebookRatingsWindow>();
+        ui.FacebookWindow = Closed<FacebookRatingsWindow>(uiRoot, "FacebookRatingsWindow");
         ui.FacebookWindow.Grid = Get<UIGrid>(ui.FacebookWindow.gameObject, "Grid");
         var row = Add(prefabs, "RatingRow", typeof(FacebookRatingsWindowElement)).GetComponent<FacebookRatingsWindowElement>();
-        row.PlaceLabel = Get<UILabel>(row.gameObject, "Place");
-        row.ScoreLabel = Get<UILabel>(row.gameObject, "Score");
-        row.NameLabel = Get<UILabel>(row.gameObject, "Name");
-        row.PictureTexture = Get<UITexture>(row.gameObject, "Picture");
+        row.PlaceLabel = Get<UILabel>(row, "Place");
+        row.ScoreLabel = Get<UILabel>(row, "Score");
+        row.NameLabel = Get<UILabel>(row, "Name");
+        row.PictureTexture = Get<UITexture>(row, "Picture");
         ui.FacebookWindow.FacebookRatingsWindowElementPrefab = row.gameObject;
     }
 
     private static void BuildDeathScreen(UIController ui, GameObject uiRoot)
     {
-        var death = Closed(Add(uiRoot, "DeathScreen", typeof(DeathScreen))).GetComponent<DeathScreen>();
+        var death = Closed<DeathScreen>(uiRoot, "DeathScreen");
         var root = death.gameObject;
         ui.DeathScreen = root;
         death.DeathScreenButtons = Add(root, "Buttons");
@@ -481,15 +485,15 @@ public static class GameScene
         death.RetentionArrow = Closed(Add(root, "RetentionArrow"));
         death.Snapshot = Get<UITexture>(root, "Snapshot");
 
-        var gift = Closed(Add(root, "RetentionGiftLabel", typeof(RetentionGiftLabelController))).GetComponent<RetentionGiftLabelController>();
+        var gift = Closed<RetentionGiftLabelController>(root, "RetentionGiftLabel");
         death.RetentionGiftLabel = gift.gameObject;
         ui.RetentionGiftLabel = gift;
         gift.GetPrizeObject = Add(gift.gameObject, "GetPrize");
         gift.WaitForPrizeObject = Add(gift.gameObject, "WaitForPrize");
         gift.TimeTillPrizeLabel = Get<UILabel>(gift.WaitForPrizeObject, "TimeTillPrize");
-        gift.buttonContent = Get<UISprite>(gift.gameObject, "ButtonContent");
-        gift.WinGiftLabel = Get<UILabel>(gift.gameObject, "WinGift");
-        var giftWindow = Closed(Add(uiRoot, "RetentionGiftWindow", typeof(RetentionGiftWindow))).GetComponent<RetentionGiftWindow>();
+        gift.buttonContent = Get<UISprite>(gift, "ButtonContent");
+        gift.WinGiftLabel = Get<UILabel>(gift, "WinGift");
+        var giftWindow = Closed<RetentionGiftWindow>(uiRoot, "RetentionGiftWindow");
         gift.GiftWindow = giftWindow.gameObject;
         giftWindow.GetGiftButton = Add(gift.GiftWindow, "GetGift");
         giftWindow.ReminderWindow = Add(gift.GiftWindow, "Reminder");
@@ -497,55 +501,55 @@ public static class GameScene
         giftWindow.Coins = Get<ParticleSystem>(gift.GiftWindow, "Coins");
         giftWindow.Crown = Add(gift.GiftWindow, "Crown");
 
-        var ads = Closed(Add(root, "WatchAds", typeof(WatchAdsLabelController))).GetComponent<WatchAdsLabelController>();
+        var ads = Closed<WatchAdsLabelController>(root, "WatchAds");
         death.WatchAdsObject = ads.gameObject;
-        ads.Amount = Get<UILabel>(ads.gameObject, "Amount");
-        ads.buttonContent = Get<UISprite>(ads.gameObject, "ButtonContent");
+        ads.Amount = Get<UILabel>(ads, "Amount");
+        ads.buttonContent = Get<UISprite>(ads, "ButtonContent");
 
-        var win = Closed(Add(root, "WinCharacter", typeof(WinCharacterLabelController))).GetComponent<WinCharacterLabelController>();
+        var win = Closed<WinCharacterLabelController>(root, "WinCharacter");
         death.WinCharacterObject = win.gameObject;
         win.Ready = Add(win.gameObject, "Ready");
         win.Wait = Add(win.gameObject, "Wait");
         win.CoinsTillPrize = Get<UILabel>(win.Wait, "CoinsTillPrize");
-        win.buttonContent = Get<UISprite>(win.gameObject, "ButtonContent");
-        win.WinCharacterLabel = Get<UILabel>(win.gameObject, "WinCharacterLabel");
+        win.buttonContent = Get<UISprite>(win, "ButtonContent");
+        win.WinCharacterLabel = Get<UILabel>(win, "WinCharacterLabel");
 
-        var great = Closed(Add(root, "GreatScore", typeof(GreatScoreLabelController))).GetComponent<GreatScoreLabelController>();
+        var great = Closed<GreatScoreLabelController>(root, "GreatScore");
         death.GreatScoreObject = great.gameObject;
-        great.Text = Get<UILabel>(great.gameObject, "Text");
+        great.Text = Get<UILabel>(great, "Text");
 
-        var rate = Closed(Add(root, "RateUs", typeof(RateUsLabelController))).GetComponent<RateUsLabelController>();
+        var rate = Closed<RateUsLabelController>(root, "RateUs");
         death.RateUsObject = rate.gameObject;
-        rate.buttonContent = Get<UISprite>(rate.gameObject, "ButtonContent");
+        rate.buttonContent = Get<UISprite>(rate, "ButtonContent");
 
-        var resume = Closed(Add(root, "ContinueGame", typeof(ContinueLabelController))).GetComponent<ContinueLabelController>();
+        var resume = Closed<ContinueLabelController>(root, "ContinueGame");
         death.ContinueGameLabel = resume.gameObject;
-        resume.TimerLabel = Get<UILabel>(resume.gameObject, "Timer");
-        resume.ButtonSprite = Get<UISprite>(resume.gameObject, "Button");
+        resume.TimerLabel = Get<UILabel>(resume, "Timer");
+        resume.ButtonSprite = Get<UISprite>(resume, "Button");
 
-        var buySkin = Closed(Add(root, "BuyTestedSkin", typeof(BuyTestedSkinController))).GetComponent<BuyTestedSkinController>();
+        var buySkin = Closed<BuyTestedSkinController>(root, "BuyTestedSkin");
         death.BuyTestedSkinLabel = buySkin.gameObject;
-        buySkin.TimerLabel = Get<UILabel>(buySkin.gameObject, "Timer");
-        buySkin.ButtonSprite = Get<UISprite>(buySkin.gameObject, "Button");
-        buySkin.TestedHeadSprite = Get<UISprite>(buySkin.gameObject, "TestedHead");
+        buySkin.TimerLabel = Get<UILabel>(buySkin, "Timer");
+        buySkin.ButtonSprite = Get<UISprite>(buySkin, "Button");
+        buySkin.TestedHeadSprite = Get<UISprite>(buySkin, "TestedHead");
 
-        var drive = Closed(Add(root, "TestDrive", typeof(TestDriveLabelController))).GetComponent<TestDriveLabelController>();
+        var drive = Closed<TestDriveLabelController>(root, "TestDrive");
         death.TestDriveObject = drive.gameObject;
-        drive.TestHead1 = Get<UISprite>(drive.gameObject, "Head1");
-        drive.TestHead2 = Get<UISprite>(drive.gameObject, "Head2");
-        drive.TestHead3 = Get<UISprite>(drive.gameObject, "Head3");
-        drive.TestButton1 = Get<UISprite>(drive.gameObject, "Button1");
-        drive.TestButton2 = Get<UISprite>(drive.gameObject, "Button2");
-        drive.TestButton3 = Get<UISprite>(drive.gameObject, "Button3");
+        drive.TestHead1 = Get<UISprite>(drive, "Head1");
+        drive.TestHead2 = Get<UISprite>(drive, "Head2");
+        drive.TestHead3 = Get<UISprite>(drive, "Head3");
+        drive.TestButton1 = Get<UISprite>(drive, "Button1");
+        drive.TestButton2 = Get<UISprite>(drive, "Button2");
+        drive.TestButton3 = Get<UISprite>(drive, "Button3");
 
-        var testSeason = Closed(Add(root, "TestSeason", typeof(TestSeasonLabelController))).GetComponent<TestSeasonLabelController>();
+        var testSeason = Closed<TestSeasonLabelController>(root, "TestSeason");
         death.TestSeasonObject = testSeason.gameObject;
-        testSeason.ButtonSprite = Get<UISprite>(testSeason.gameObject, "Button");
+        testSeason.ButtonSprite = Get<UISprite>(testSeason, "Button");
 
-        var buySeason = Closed(Add(root, "BuySeason", typeof(BuySeasonLabelController))).GetComponent<BuySeasonLabelController>();
+        var buySeason = Closed<BuySeasonLabelController>(root, "BuySeason");
         death.BuySeasonObject = buySeason.gameObject;
-        buySeason.ButtonSprite = Get<UISprite>(buySeason.gameObject, "Button");
-        buySeason.TimerLabel = Get<UILabel>(buySeason.gameObject, "Timer");
+        buySeason.ButtonSprite = Get<UISprite>(buySeason, "Button");
+        buySeason.TimerLabel = Get<UILabel>(buySeason, "Timer");
     }
 
     /// <summary>
