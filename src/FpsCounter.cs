@@ -1,7 +1,7 @@
 using UnityEngine;
 
 /// <summary>
-/// Frames per second of real (unscaled) time, measured over half-second spans.
+/// Frames per second of real (unscaled) time, measured over half-second spans; read from the first frame on.
 /// </summary>
 public class FpsCounter : MonoBehaviour
 {
@@ -14,9 +14,9 @@ public class FpsCounter : MonoBehaviour
     {
         frames++;
         time += Time.unscaledDeltaTime;
+        CurrentFPS = frames / time;
         if (time >= 0.5f)
         {
-            CurrentFPS = frames / time;
             frames = 0;
             time = 0;
         }

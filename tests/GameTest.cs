@@ -21,6 +21,7 @@ public abstract class GameTest : IDisposable
         UnityEngine.Random.InitState(7);
         Engine.SetScreen(1280, 720);
         SystemInfo.systemMemorySize = 2048;
+        Engine.FrameTime = 0.02f;
         GooglePlayGames.PlayGamesPlatform.Instance.SignOut();
     }
 

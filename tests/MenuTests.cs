@@ -476,11 +476,12 @@ public class MenuTests : GameTest
     }
 
     [Fact]
-    public void Job34_ParticlesStopOnLowMemoryDevices()
+    public void Job34_ParticlesStopOnLowMemoryOrSlowDevices()
     {
-        foreach (var (memory, playing) in new[] { (1024, false), (2048, true) })
+        foreach (var (memory, fps, playing) in new[] { (1024, 50, false), (2048, 30, false), (2048, 50, true) })
         {
             SystemInfo.systemMemorySize = memory;
+            Engine.FrameTime = 1f / fps;
             Launch();
             Engine.Step(0.6f);
             LevelController.Instance.SpawnBlood(Vector3.zero);

@@ -1,4 +1,4 @@
-// Stand-in for Unity's engine services: Time, Screen, Input, Application, SystemInfo, Debug,
+// Stand-in for Unity's engine services: Time, Screen, Input, Application, SystemInfo (DEVICE_MEMORY), Debug,
 // PlayerPrefs (a JSON file named by PLAYERPREFS_FILE), JsonUtility and Resources.
 using System;
 using System.Collections.Generic;
@@ -60,7 +60,7 @@ namespace UnityEngine
 
     public static class SystemInfo
     {
-        public static int systemMemorySize = 2048;
+        public static int systemMemorySize = Engine.Setting("DEVICE_MEMORY", 2048);
     }
 
     public static class Debug
