@@ -75,12 +75,8 @@ public class SupersonicController : MonoBehaviour
         {
             int _adsRewardAmount = adsRewardAmount;
             // Coins arrive one at a time over the coroutine, so the total keeps rising after this
-            // method returns.
+            // method returns; the roulette's labels are refreshed once the last has arrived.
             StartCoroutine(coinsGiver(_adsRewardAmount));
-            if (GameController.Instance.uiController.RouletteWindow.activeSelf)
-            {
-                GameController.Instance.uiController.RouletteWindow.GetComponent<NewRoulette>().UpdateLabels();
-            }
 
             Screen.orientation = ScreenOrientation.LandscapeLeft;
             Screen.orientation = orientationBeforeAds;
@@ -145,6 +141,10 @@ public class SupersonicController : MonoBehaviour
             current++;
             GameController.Instance.AddCoins(1, false, false);
             yield return new WaitForSeconds(0.01f);
+        }
+        if (GameController.Instance.uiController.RouletteWindow.activeSelf)
+        {
+            GameController.Instance.uiController.RouletteWindow.GetComponent<NewRoulette>().UpdateLabels();
         }
     }
 

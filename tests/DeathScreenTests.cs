@@ -105,12 +105,14 @@ public class DeathScreenTests : GameTest
         Engine.Step(1.2f);
         Assert.Equal(50, Game.CurrentCoins);
 
+        Game.AddCoins(940);
         UI.OpenRouletteWindow(true);
         Host.Click("NewRoulette.GetCoins");
         var roulette = UI.RouletteWindow.GetComponent<NewRoulette>();
-        Assert.Equal((1000 - Game.CurrentCoins).ToString(), roulette.RollInLabel.text);
+        Assert.False(roulette.RollButtonObject.activeSelf);
         Engine.Step(1.2f);
-        Assert.Equal(100, Game.CurrentCoins);
+        Assert.Equal(1040, Game.CurrentCoins);
+        Assert.True(roulette.RollButtonObject.activeSelf && !roulette.RollInObject.activeSelf);
     }
 
     [Fact]
