@@ -389,6 +389,13 @@ public class MenuTests : GameTest
         enemy = EZ_Pooling.EZ_PoolManager.Spawn(LevelController.Instance.SimpleEnemy.transform, new Vector3(5, 1, 0), Quaternion.identity).GetComponent<Enemy>();
         enemy.GetDamage();
         Assert.Equal(1, steps["achievement_kill_enemies"]);
+        PlayGamesPlatform.Instance.ReportedScores.Clear();
+        Host.Click("UIController.OnClickRestartLevel");
+        Engine.Step(0.1f);
+        Game.AddPoints(9);
+        Die();
+        Assert.Equal(9, Game.TopScore);
+        Assert.Empty(PlayGamesPlatform.Instance.ReportedScores);
     }
 
     [Fact]

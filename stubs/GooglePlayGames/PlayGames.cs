@@ -1,6 +1,6 @@
 // Stand-in for the Google Play Games plugin (a sign-in service, not rebuilt): a local player who
-// signs in on Authenticate and out on SignOut; achievement steps and reported scores are kept and
-// logged; the achievement and leaderboard screens are only logged.
+// signs in on Authenticate and out on SignOut; achievement steps and a signed-in player's scores
+// are kept and logged; the achievement and leaderboard screens are only logged.
 using System;
 using System.Collections.Generic;
 using GooglePlayGames.BasicApi;
@@ -45,8 +45,14 @@ namespace GooglePlayGames
             callback?.Invoke(true);
         }
 
+        /// <summary>Taken only from a signed-in player; otherwise the callback gets false.</summary>
         public void ReportScore(long score, string board, Action<bool> callback)
         {
+            if (!localUser.authenticated)
+            {
+                callback(false);
+                return;
+            }
             ReportedScores[board] = score;
             Debug.Log("Play Games: score " + score + " to " + board);
             callback(true);
