@@ -309,7 +309,7 @@ public static class GameScene
     private static GameObject BricksPrefab()
     {
         var bricks = Add(prefabs, "FallingBricks1", 0, 0, "FallingBricks", typeof(FallingBricks));
-        Box(bricks, 1, 1);
+        Box(bricks, 4.8f, 1.2f);
         Body(bricks, 0);
         var script = bricks.GetComponent<FallingBricks>();
         script.IsGenerator = true;
