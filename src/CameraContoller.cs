@@ -306,7 +306,7 @@ public class CameraContoller : MonoBehaviour
             time += step;
             float heightDelta = _playerTransform.position.y - (transform.position.y - _heightDeltaTop);
             float speed = ((heightDelta) - _maxHeightDelta) * 5;
-            transform.position += new Vector3(0, speed * step * Time.deltaTime);
+            transform.position += new Vector3(0, speed * step);
         }
     }
 

@@ -146,6 +146,7 @@ public class Chest : MonoBehaviour
                 if (point.normal.x > 0 && point.normal.y == 0)
                 {
                     _onHitByPlayer();
+                    break;
                 }
             }
             // A dead player touching the chest does not open it.

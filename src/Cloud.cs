@@ -59,6 +59,7 @@ public class Cloud : MonoBehaviour
 
     void OnDestroy ()
     {
+        _unsubscribe();
     }
 
     void OnEnable ()

@@ -252,7 +252,7 @@ public class DailyBonusWindow : MonoBehaviour {
 				yield return new WaitForSeconds(0.05f);
 			}
 			int coins = GameData.Instance.DailyBonus.DailyBonusCoins[currentChest];
-			StartCoroutine(coinsGiver(coins));
+			GameController.Instance.StartCoroutine(coinsGiver(coins));
 		}
 		else {
             PlayerPrefs.SetInt(CURRENT_DAILY_RAY, PlayerPrefs.GetInt(CURRENT_DAILY_RAY, 1) + 1);
@@ -283,8 +283,8 @@ public class DailyBonusWindow : MonoBehaviour {
 	}
 	
 	/// <summary>
-	/// Adds one coin every 0.01 s, so for example 100 coins take about a second; this runs on past
-	/// the window's 1 s close only while the object stays active.
+	/// Adds one coin every 0.01 s, so for example 100 coins take about a second; it runs on the
+	/// GameController, so it goes on past the window's 1 s close.
 	/// </summary>
 	private IEnumerator coinsGiver(int amount) {
 		int current = 0;

@@ -179,8 +179,9 @@ public class DeathScreen : MonoBehaviour {
 
     void _characterOrScore() {
         AchievementManager.IncrementAchievement(AchievementType.EarnPoints, GameController.Instance.CurrentScore);
-        // On exactly the tenth round, the rate-us banner replaces the score banners.
-        if (GameController.Instance.TimesPlayed == 10) {
+        // The tenth round offers the test drive first, and declining it counts a play; on that
+        // eleventh count the rate-us banner replaces the score banners.
+        if (GameController.Instance.TimesPlayed == 11) {
             _showRateUsLabel();
             return;
         }

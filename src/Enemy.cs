@@ -258,6 +258,7 @@ public class Enemy : MonoBehaviour
     public Sprite SingleEmot, DoubleEmot;
     public TextMesh EmotionText;
     public GameObject[] EmotionHolders;
+    Vector3 _emotionLocalPosition;
 
     public void Initialize()
     {
@@ -285,12 +286,24 @@ public class Enemy : MonoBehaviour
         _currentSmallJumps = 0;
         _endScaleY = GameData.Instance.SimpleEnemy.FinalScaleCoefficent;
         _endPositionY = GameData.Instance.SimpleEnemy.FinalPositionCoefficent;
+        // Bomb slots used in an earlier life go back to their depth.
+        for (int i = 0; i < activeBombNum; i++)
+        {
+            PlayerBomb[i].transform.position += new Vector3(0, 0, 0.5f);
+        }
         activeBombNum = 0;
         explosionBombNum = 0;
+        _onPlayerApproachEmotionShowed = false;
         GameController.Instance.OnPlayerKilledSomebody += OnPlayerKilledMate;
         if (EmotionObject != null)
         {
             EmotionObject.SetActive(false);
+            // A bubble left behind by the last death comes back to its place on this enemy.
+            if (EmotionObject.transform.parent != transform)
+            {
+                EmotionObject.transform.parent = transform;
+                EmotionObject.transform.localPosition = _emotionLocalPosition;
+            }
         }
     }
 
@@ -552,6 +565,7 @@ private void OnCollisionEnter2D(Collision2D collider)
                                     {
                                         jumpingCoroutine = StartCoroutine(startJumping());
                                     }
+                                    break;
                                 }
                             
                         }
@@ -563,6 +577,7 @@ private void OnCollisionEnter2D(Collision2D collider)
                         if (contactPoint.normal.y == 0)
                         {
                                 _onHitByPlayer(type == EnemyType.Bomb);
+                                break;
                         }
                     }
                 }
@@ -738,7 +753,8 @@ private void _die()
     {
         EmotionObject.SetActive(false);
         // The emotion bubble is moved off this object so it can outlive the despawn.
-        // emotionStopper later destroys it.
+        // emotionStopper later hides it, and Initialize brings it back on reuse.
+        _emotionLocalPosition = EmotionObject.transform.localPosition;
         EmotionObject.transform.parent = LevelController.Instance.transform;
     }
     AskForEmotion(EnemyEmotionType.EnemyDeath, 15);
@@ -953,7 +969,7 @@ private void _showEmotion(EnemyEmotionType emotion)
     {
         return;
     }
-    // After a death emotion the bubble is destroyed 1.5 s later. That coroutine runs on
+    // After a death emotion the bubble is hidden 1.5 s later. That coroutine runs on
     // GameController because this object's coroutines stop on despawn.
     if (emotion == EnemyEmotionType.EnemyDeath)
     {
@@ -994,7 +1010,7 @@ IEnumerator emotionStopper()
     yield return new WaitForSeconds(1.5f);
     if (EmotionObject != null)
     {
-        Destroy(EmotionObject);
+        EmotionObject.SetActive(false);
     }
 }
 

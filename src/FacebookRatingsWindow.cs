@@ -60,10 +60,10 @@ public class FacebookRatingsWindow : MonoBehaviour
 	[ContextMenu("Test")]
 	public void TestInitialize()
 	{
-		var elements = Grid.GetComponentsInChildren<GameObject>();
+		var elements = Grid.GetComponentsInChildren<FacebookRatingsWindowElement>();
 		foreach (var element in elements)
 		{
-			Destroy(element);
+			Destroy(element.gameObject);
 		}
 		Grid.Reposition();
 		for (int i = 0; i < 3; i++)

@@ -235,8 +235,7 @@ public class GameController : MonoBehaviour
         }
         private set
         {
-            // Runs before _currentScore is updated, while _checkFriendsResult compares against
-            // CurrentScore, so it still sees the previous score rather than the new value.
+            // Runs before _currentScore is updated, so _checkFriendsResult is handed the new value.
             _checkFriendsResult(value);
             _currentScore = value;
             uiController.UpdateScore();
@@ -333,7 +332,7 @@ public class GameController : MonoBehaviour
             int friendResult = GraphUtil.GetScoreFromEntry(entry);
             // A marker is created each time a friend's result is exactly 7 above the score, so
             // each friend can produce a new indicator whenever the score passes that point.
-            if (friendResult - CurrentScore == 7)
+            if (friendResult - curentScore == 7)
             {
                 var user = (Dictionary<string, object>)entry["user"];
                 string friendId = (string)user["id"];

@@ -34,6 +34,11 @@ public class GreatScoreLabelController : MonoBehaviour {
         }
     }
 
+    void OnDisable() {
+        // Disabling stops the loop, so its handle is cleared for OnEnable to start it again.
+        buttonSwitcherCoroutine = null;
+    }
+
     IEnumerator blinkController() {
         while (true) {
             // Text.color is exactly red only when this loop set it, so any other starting color is

@@ -96,11 +96,11 @@ public class NewRoulette : MonoBehaviour
 	[ContextMenu("roll")]
 	public void Roll()
 	{
-		// Spinning is gated and charged at a fixed 1000 coins, not RotationCost.
-		if (GameController.Instance.CurrentCoins < 1000) return;
+		// Spinning is gated and charged at RotationCost, the cost the window shows.
+		if (GameController.Instance.CurrentCoins < GameData.Instance.Roulette.RotationCost) return;
 		if (isRotating) return;
 		
-		GameController.Instance.SpendSomeCoins(1000);
+		GameController.Instance.SpendSomeCoins(GameData.Instance.Roulette.RotationCost);
 		isRotating = true;
 		if (RadiationTwinController != null)
 		{

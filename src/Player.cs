@@ -122,12 +122,13 @@ public class Player : MonoBehaviour
 
 
     /// <summary>
-    /// Called on each tap. Nothing happens unless power stays above zero after paying for the move.
+    /// Called on each tap. Nothing happens after death, or unless power stays above zero after
+    /// paying for the move.
     /// </summary>
     public void PerformMovement()
     { 
 
-        if (!_havePowerForMove())
+        if (IsDead || !_havePowerForMove())
             return;
 
         // The vertical speed is saved before _moveForvard zeroes it, so startFlying can add it
@@ -219,7 +220,7 @@ public class Player : MonoBehaviour
     
     void _jump()
     {
-        LayerMask mask = LayerMask.NameToLayer("Island");
+        LayerMask mask = 1 << LayerMask.NameToLayer("Island");
         
         if (GetComponent<Collider2D>().IsTouchingLayers(mask))
             Debug.LogError("island touching");

@@ -52,13 +52,14 @@ public class Princess : MonoBehaviour {
         {
             _rigidbody.velocity += new Vector2(0f, 5);
         }
-        // Clearing the handle here allows the next collision callback to start another jump.
-        jumpingCoroutine = null;
     }
 
     IEnumerator startJumping() {
         _jump();
 
         yield return new WaitForEndOfFrame();
+        // Clearing the handle once the coroutine has started allows the next collision callback
+        // to start another jump.
+        jumpingCoroutine = null;
     }
 }

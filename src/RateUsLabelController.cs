@@ -26,6 +26,11 @@ public class RateUsLabelController : MonoBehaviour {
         }   
     }
 
+    void OnDisable() {
+        // Disabling stops the loop, so its handle is cleared for OnEnable to start it again.
+        buttonSwitcherCoroutine = null;
+    }
+
     IEnumerator buttonSwitcher() {
         int currentStep = 0;
         Color blue = new Color(0.7647059f, 0.6313726f, 1.0f);

@@ -52,6 +52,13 @@ public class RetentionGiftLabelController : MonoBehaviour
         if (blinkControllerCoroutine == null) blinkControllerCoroutine = StartCoroutine(blinkController());
     }
 
+    private void OnDisable()
+    {
+        // Disabling stops both loops, so their handles are cleared for OnEnable to start them again.
+        buttonSwitcherCoroutine = null;
+        blinkControllerCoroutine = null;
+    }
+
     private IEnumerator buttonSwitcher()
     {
         var currentStep = 0;

@@ -41,10 +41,11 @@ public class Roulette : MonoBehaviour {
 
     [ContextMenu("выбрать скин")]
     public void OnClickSlotMachine() {
+        // Without the price the machine does not spin, as the wheel's Roll refuses.
+        if (GameController.Instance.CurrentCoins < GameData.Instance.Roulette.RotationCost) return;
         SoundController.Instance.PlaySound(SoundType.ButtonClick);
-        // The spend amount here is fixed at 100 and does not read RotationCost, which is what the
-        // label shows.
-        GameController.Instance.SpendSomeCoins(100);
+        // The spend amount is RotationCost, which is what the label shows.
+        GameController.Instance.SpendSomeCoins(GameData.Instance.Roulette.RotationCost);
 
         if (UnlockedSkin != null) {
             Destroy(UnlockedSkin);

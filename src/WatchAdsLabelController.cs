@@ -27,6 +27,12 @@ public class WatchAdsLabelController : MonoBehaviour
 		if (buttonSwitcherCoroutine == null) buttonSwitcherCoroutine = StartCoroutine(buttonSwitcher());
 	}
 
+	private void OnDisable()
+	{
+		// Disabling stops the loop, so its handle is cleared for OnEnable to start it again.
+		buttonSwitcherCoroutine = null;
+	}
+
 	private IEnumerator buttonSwitcher()
 	{
 		var currentStep = 0;

@@ -42,6 +42,13 @@ public class WinCharacterLabelController : MonoBehaviour
 
 	}
 
+	private void OnDisable()
+	{
+		// Disabling stops both loops, so their handles are cleared for OnEnable to start them again.
+		buttonSwitcherCoroutine = null;
+		blinkControllerCoroutine = null;
+	}
+
 	private IEnumerator blinkController()
 	{
 		while (true)

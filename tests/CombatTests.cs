@@ -146,6 +146,12 @@ public class CombatTests : GameTest
         Engine.Step(2.2f);
         Assert.False(UI.ComboInfoHolder.activeSelf);
         Assert.Equal(0, Game.KillStreak);
+
+        var emotion = enemies[0].EmotionObject.transform;
+        var again = Spawn(LevelController.Instance.SimpleEnemy, 10);
+        Assert.Same(enemies[0], again);
+        Assert.True(emotion != null);
+        Assert.Same(again.transform, emotion.parent);
     }
 
     [Fact]
@@ -258,6 +264,10 @@ public class CombatTests : GameTest
         Host.Collide(hit.gameObject, PlayerObject, 1, 0);
         hit.GetComponent<Rigidbody2D>().velocity = Vector2.zero;
         Assert.True(hit.PlayerBomb[0].activeSelf);
+        var twoPoints = new Collision2D(PlayerObject, new Vector2(1, 0), new Vector2(1, 0));
+        near.gameObject.SendMessage("OnCollisionEnter2D", twoPoints);
+        near.gameObject.SendMessage("OnCollisionEnter2D", twoPoints);
+        Assert.True(near.PlayerBomb[0].activeSelf && !near.PlayerBomb[1].activeSelf);
         Engine.Step(2.05f);
 
         Assert.True(hit.IsDead && near.IsDead);

@@ -196,6 +196,25 @@ public class DeathScreenTests : GameTest
         Assert.Equal(11, Game.TimesPlayed);
         Assert.False(Screen.TestDriveObject.activeSelf);
         Assert.True(Screen.DeathScreenButtons.activeSelf);
+        Assert.True(Screen.RateUsObject.activeSelf);
+    }
+
+    [Fact]
+    public void BannersBlinkAgainWhenShownAgain()
+    {
+        PlayerPrefs.SetInt("SavedTopScore", 50);
+        LaunchAfterFirstReward();
+        Die();
+        Engine.Step(2);
+        foreach (var sprite in new[] { Screen.WatchAdsObject.GetComponent<WatchAdsLabelController>().buttonContent,
+                     Screen.WinCharacterObject.GetComponent<WinCharacterLabelController>().buttonContent })
+        {
+            sprite.transform.parent.gameObject.SetActive(false);
+            sprite.transform.parent.gameObject.SetActive(true);
+            var color = sprite.color;
+            Engine.Step(0.41f);
+            Assert.NotEqual(color, sprite.color);
+        }
     }
 
     [Fact]

@@ -104,6 +104,10 @@ public class LevelTests : GameTest
 
         Host.Trigger(mill.GetComponentInChildren<MillPart>().gameObject, Player.Instance.gameObject);
         Assert.True(Player.Instance.IsDead);
+
+        Object.Destroy(cloud.gameObject);
+        Engine.Step(0.04f);
+        Assert.DoesNotContain(LevelController.Instance.SeasonChanged.GetInvocationList(), d => d.Target == (object)cloud);
     }
 
     [Fact]

@@ -45,12 +45,14 @@ public class MenuTests : GameTest
         Assert.True(UI.InputController.InputBlocked);
         Assert.Equal("10", daily.DailyBonusCoinsHorizontal[0].text);
 
+        GameData.Instance.DailyBonus.DailyBonusCoins[0] = 200;
         Host.Click("DailyBonusWindow.OnClickGet");
         Engine.Step(1.5f);
-        Assert.Equal(10, Game.CurrentCoins);
         Assert.False(daily.gameObject.activeSelf);
         Assert.Equal(WindowType.None, UI.OpenedWindow);
         Assert.Equal(1, PlayerPrefs.GetInt("CurrentDailyBonusDay"));
+        Engine.Step(3);
+        Assert.Equal(200, Game.CurrentCoins);
     }
 
     [Fact]
@@ -129,20 +131,33 @@ public class MenuTests : GameTest
         Assert.False(UI.RouletteWindow.activeSelf);
         Assert.Equal(WindowType.None, UI.OpenedWindow);
         Assert.True(UI.StarterMenu.activeSelf);
+
+        GameData.Instance.Roulette.RotationCost = 800;
+        UI.OpenRouletteWindow(false);
+        Assert.True(roulette.RollButtonObject.activeSelf);
+        roulette.Roll();
+        Assert.Equal(100, Game.CurrentCoins);
     }
 
     [Fact]
-    public void TheOldSlotMachineCostsAHundred()
+    public void TheOldSlotMachineCostsThePriceItShows()
     {
-        PlayerPrefs.SetInt("SavedCoinsCount", 150);
+        PlayerPrefs.SetInt("SavedCoinsCount", 1150);
         Launch();
+        var slots = Find<Roulette>();
+        slots.Initialize(false);
+        Assert.Equal("1000", slots.CostLabel.text);
         Host.Click("Roulette.OnClickSlotMachine");
-        Assert.Equal(50, Game.CurrentCoins);
-        var won = Find<Roulette>().FallingSkin.sprite;
+        Assert.Equal(150, Game.CurrentCoins);
+        var won = slots.FallingSkin.sprite;
         Assert.Same(won, Player.Instance.PlayerSkin.sprite);
         Engine.Step(2.5f);
         Assert.Null(GameObject.Find("FallingSkin(Clone)"));
         Assert.True(UI.StarterMenu.activeSelf);
+
+        int unlocked = Game.GetUnlockedSkins().Count;
+        slots.OnClickSlotMachine();
+        Assert.Equal(unlocked, Game.GetUnlockedSkins().Count);
     }
 
     [Fact]

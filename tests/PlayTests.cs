@@ -55,6 +55,14 @@ public class PlayTests : GameTest
         Assert.True(camera.position.x > start + 50);
         Assert.True(UI.InputController.InputBlocked);
         Assert.False(UI.StarterMenu.activeSelf);
+        var princess = Find<Princess>().GetComponent<Rigidbody2D>();
+        for (int i = 0; i < 2; i++)
+        {
+            princess.velocity = Vector2.zero;
+            Host.Collide(princess.gameObject, GameObject.Find("PrincessIsland(Clone)"), 0, 1);
+            Assert.Equal(5, princess.velocity.y);
+            Engine.Step(0.1f);
+        }
         Tap();
         Assert.False(UI.InputController.MenuIsOff);
 
@@ -139,6 +147,11 @@ public class PlayTests : GameTest
         Player.Instance.transform.position = new Vector3(Player.Instance.transform.position.x, edge - 0.1f, 0);
         Engine.Step(Engine.FrameTime);
         Assert.InRange(camera.VerticalSpeed, -1, 0);
+
+        float y = camera.transform.position.y;
+        camera.MoveDownwards(0.3f);
+        Engine.Step(0.35f);
+        Assert.True(camera.transform.position.y < y - 3);
     }
 
     [Fact]
