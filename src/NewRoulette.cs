@@ -7,7 +7,7 @@ using UnityEngine;
 /// </summary>
 public class NewRoulette : MonoBehaviour
 {
-	private Coroutine RadiationTwinController;
+	private Coroutine IdleSectorsBlinkerController;
 	public UISprite[] ActiveSectors;
 	public UISprite[] Heads;
 	private bool isRotating = false;
@@ -30,10 +30,10 @@ public class NewRoulette : MonoBehaviour
 		UIController.Instance.InputController.InputBlocked = true;
 		
 		// The idle light loop is stopped before a new one starts, so reopening never runs two.
-		if (RadiationTwinController != null)
+		if (IdleSectorsBlinkerController != null)
 		{
-			StopCoroutine(RadiationTwinController);
-			RadiationTwinController = null;
+			StopCoroutine(IdleSectorsBlinkerController);
+			IdleSectorsBlinkerController = null;
 		}
 
 		isRotating = false;
@@ -45,7 +45,7 @@ public class NewRoulette : MonoBehaviour
 		// The label can go negative when the player has more coins than the cost; it is only shown
 		// when coins are short.
 		RollInLabel.text = (GameData.Instance.Roulette.RotationCost - GameController.Instance.CurrentCoins).ToString();
-		RadiationTwinController = StartCoroutine(RadiationTwin());
+		IdleSectorsBlinkerController = StartCoroutine(IdleSectorsBlinker());
 		if (GameController.Instance.CurrentCoins >= GameData.Instance.Roulette.RotationCost)
 		{
 			RollButtonObject.SetActive(true);
@@ -68,7 +68,7 @@ public class NewRoulette : MonoBehaviour
 		}
 	}
 	
-	private IEnumerator RadiationTwin()
+	private IEnumerator IdleSectorsBlinker()
 	{
 		var currentState = 0;
 		while (true)
@@ -102,10 +102,10 @@ public class NewRoulette : MonoBehaviour
 		
 		GameController.Instance.SpendSomeCoins(GameData.Instance.Roulette.RotationCost);
 		isRotating = true;
-		if (RadiationTwinController != null)
+		if (IdleSectorsBlinkerController != null)
 		{
-			StopCoroutine(RadiationTwinController);
-			RadiationTwinController = null;
+			StopCoroutine(IdleSectorsBlinkerController);
+			IdleSectorsBlinkerController = null;
 		}
 		foreach (var sector in ActiveSectors)
 		{
