@@ -33,7 +33,7 @@ public class CameraContoller : MonoBehaviour
     public float VerticalSpeed;
 
     private bool isCharacterGalleryOpened;
-    private Vector3 CameraPreviousTransform;
+    private Vector3 CameraPreviousPosition;
     public bool StillInMovementForGallery;
     private float previousCameraSize;
 
@@ -214,7 +214,7 @@ public class CameraContoller : MonoBehaviour
 
     private void _solveX()
     {      
-        float playerPositionDelta = _playerTransform.position.x;
+        float playerPositionX = _playerTransform.position.x;
 
         if (Player.Instance.IsDead)
         {
@@ -223,7 +223,7 @@ public class CameraContoller : MonoBehaviour
             return;
         }
 
-        var mover = playerPositionDelta - transform.position.x;
+        var mover = playerPositionX - transform.position.x;
 
         // The camera only moves forward: it follows once the player is past the spot
         // _distanceDelta behind the camera centre and stops otherwise, never moving back.
@@ -234,7 +234,7 @@ public class CameraContoller : MonoBehaviour
             // units/s in landscape and 4 in portrait.
             _rigidbody.velocity = new Vector2
                 (
-                (playerPositionDelta - transform.position.x + _distanceDelta) * 2f
+                (playerPositionX - transform.position.x + _distanceDelta) * 2f
                 , 0f)
                 *
                 // Controlling camera movement
@@ -363,8 +363,8 @@ public class CameraContoller : MonoBehaviour
 
     private IEnumerator playerDeahCameraMover()
     {
-        Vector3 playerTransform = Player.Instance.transform.position;
-        Vector3 finalTransform = playerTransform + new Vector3(0f, 0f, -50f);
+        Vector3 playerPosition = Player.Instance.transform.position;
+        Vector3 finalPosition = playerPosition + new Vector3(0f, 0f, -50f);
 
         // Half-speed slow motion for 0.8 scaled seconds, about 1.6 real seconds, before the zoom.
         Time.timeScale = 0.5f;
@@ -374,7 +374,7 @@ public class CameraContoller : MonoBehaviour
         float length = 0.2f;
 
         // The offset to the player position taken at death is split into 20 equal steps of 0.01 s.
-        Vector3 positionStep = (finalTransform - transform.position) * (step / length);
+        Vector3 positionStep = (finalPosition - transform.position) * (step / length);
 
         yield return new WaitForSeconds(0.8f);
 
@@ -426,7 +426,7 @@ public class CameraContoller : MonoBehaviour
         LevelGenerator.SetActive(false);
 
         isCharacterGalleryOpened = true;
-        CameraPreviousTransform = transform.position;
+        CameraPreviousPosition = transform.position;
 
         // A size of 6 or less counts as gallery zoom; only larger sizes are saved, so reopening
         // the gallery does not overwrite the size to go back to.
@@ -449,14 +449,14 @@ public class CameraContoller : MonoBehaviour
             return;
         }
 
-        StartCoroutine(smoothMovement(1f, CameraPreviousTransform, previousCameraSize));
+        StartCoroutine(smoothMovement(1f, CameraPreviousPosition, previousCameraSize));
     }
 
     public void OnShowSeasonsGallery()
     {
         // Returns to the saved position and size, so it depends on the gallery having been opened
         // earlier.
-        StartCoroutine(seasonsGalleryShower(0.5f, CameraPreviousTransform, previousCameraSize, true));
+        StartCoroutine(seasonsGalleryShower(0.5f, CameraPreviousPosition, previousCameraSize, true));
 
 
         UIController.Instance.StarterMenu.SetActive(false);
