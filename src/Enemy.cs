@@ -605,8 +605,7 @@ private void OnCollisionStay2D(Collision2D collisionInfo)
     {
             return;
     }
-    Collision2D collider = collisionInfo;
-    OnCollisionEnter2D(collider);
+    OnCollisionEnter2D(collisionInfo);
 }
 
 private void OnTriggerEnter2D(Collider2D collider)

@@ -184,7 +184,7 @@ public class EnemyBomb : MonoBehaviour
     IEnumerator explosionController()
     {
         GameObject explosionGO =
-            GameObject.Instantiate(ExplosionGO, transform.position, Quaternion.identity) as GameObject;
+            GameObject.Instantiate(ExplosionGO, transform.position, Quaternion.identity);
         float expLenght = 0;
         ParticleSystem[] particleSystems = explosionGO.GetComponentsInChildren<ParticleSystem>();
         foreach (ParticleSystem ps in particleSystems)

@@ -22,7 +22,7 @@ public class FlyingCoin : MonoBehaviour
 		while (Mathf.Abs(transform.position.y - finalDestination.y) > 0.01f)
 		{
 			// The speed drops as the coin closes in, so the last stretch slows down.
-			_rigidbody.velocity = (finalDestination - transform.position) * 1f;
+			_rigidbody.velocity = finalDestination - transform.position;
 			yield return new WaitForSeconds(0.02f);
 		}
 		

@@ -119,9 +119,7 @@ public class LevelController : MonoBehaviour
     {
         // Marks Instance as usable; OnDisable and OnDestroy clear it again.
         isActive = true;
-        EnablePS = false;
-        int systemMemorySize = SystemInfo.systemMemorySize;
-        EnablePS = systemMemorySize > 1024;
+        EnablePS = SystemInfo.systemMemorySize > 1024;
         _solveSeason();
     }
 

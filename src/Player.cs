@@ -72,7 +72,7 @@ public class Player : MonoBehaviour
         //если игра после возрождения - игрок сдвигается вперед и бонус сбрасывается
         if (PlayerPrefs.GetInt(GAME_AFTER_RESPAWN, 0) == 1)
         {
-            transform.gameObject.transform.position += new Vector3(10, 0, 0);
+            transform.position += new Vector3(10, 0, 0);
             ApplyBonus(BonusType.None, true);
             return;
         }

@@ -190,9 +190,7 @@ public class RetentionGiftLabelController : MonoBehaviour
     /// </summary>
     private string _timerValueFromTwoTicksValues(Int64 ticks1, Int64 ticks2)
     {
-        var date1 = new DateTime(ticks1);
-        var date2 = new DateTime(ticks2);
-        var resultDate = new TimeSpan(date2.Ticks - date1.Ticks);
+        var resultDate = new TimeSpan(ticks2 - ticks1);
 
         var days = resultDate.Days;
         int hours = resultDate.Hours;

@@ -73,10 +73,9 @@ public class SupersonicController : MonoBehaviour
         }
         else
         {
-            int _adsRewardAmount = adsRewardAmount;
             // Coins arrive one at a time over the coroutine, so the total keeps rising after this
             // method returns; the roulette's labels are refreshed once the last has arrived.
-            StartCoroutine(coinsGiver(_adsRewardAmount));
+            StartCoroutine(coinsGiver(adsRewardAmount));
 
             Screen.orientation = ScreenOrientation.LandscapeLeft;
             Screen.orientation = orientationBeforeAds;

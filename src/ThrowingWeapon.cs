@@ -99,7 +99,7 @@ public class ThrowingWeapon : MonoBehaviour
         // cannot hit again.
         Destroy (gameObject.GetComponent<Rigidbody2D>());
 
-        transform.position -= new Vector3(-0f, 0f, -0.3f);
+        transform.position -= new Vector3(0f, 0f, -0.3f);
 
         transform.parent = sticker.transform;
 
