@@ -50,7 +50,7 @@ public class IslandSpriteRandomiser : MonoBehaviour
     void _subscribe()
     {
         // Re-rolls the sprite whenever the season changes.
-        LevelController.Instance.SeasonChanged += new System.Action(_chooseSprite);
+        LevelController.Instance.SeasonChanged += _chooseSprite;
     }
 
     void _unsubscribe()
@@ -58,7 +58,7 @@ public class IslandSpriteRandomiser : MonoBehaviour
         // The controller may already be destroyed during scene teardown.
         if (LevelController.Instance != null)
         {
-            LevelController.Instance.SeasonChanged -= new System.Action(_chooseSprite);
+            LevelController.Instance.SeasonChanged -= _chooseSprite;
         }
     }
 

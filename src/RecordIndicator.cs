@@ -15,7 +15,7 @@ public class RecordIndicator : MonoBehaviour
     {
         // Subscribes after the frame ends, then hides itself until called.
         yield return new WaitForEndOfFrame();
-        GameController.Instance.On7pointsToRecord += new System.Action(On7PointsToRecord);
+        GameController.Instance.On7pointsToRecord += On7PointsToRecord;
         gameObject.SetActive(false);
     }
 

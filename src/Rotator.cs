@@ -1,5 +1,4 @@
 using UnityEngine;
-using System.CodeDom;
 
 public class Rotator : MonoBehaviour
 {
