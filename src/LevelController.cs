@@ -104,9 +104,7 @@ public class LevelController : MonoBehaviour
     void _solveSeason()
     {
         int season = PlayerPrefs.GetInt(SEASON_STRING, 0);
-        // The parsed value is overwritten by the next line; an out-of-range stored number still
-        // becomes an unnamed Seasons value.
-        CurrentSeason = (Seasons)System.Enum.Parse(typeof(Seasons), season.ToString());
+        // An out-of-range stored number becomes an unnamed Seasons value.
         CurrentSeason = (Seasons)season;
         // The test flag wins over the saved season whenever it is 1.
         if(PlayerPrefs.GetInt(SEASON_TESTING_NOW,0) == 1)
