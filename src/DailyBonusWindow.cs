@@ -176,16 +176,16 @@ public class DailyBonusWindow : MonoBehaviour {
         // HeadSpriteHorizontal is later matched against the gallery to find the skin to unlock.
         switch (PlayerPrefs.GetInt(CURRENT_DAILY_RAY, 1)) {
             case 1:
-                HeadSpriteHorizontal.spriteName = "char_player_" + 28.ToString();
-                HeadSpriteVertical.spriteName = "char_player_" + 28.ToString();
+                HeadSpriteHorizontal.spriteName = "char_player_28";
+                HeadSpriteVertical.spriteName = "char_player_28";
                 break;
             case 2:
-                HeadSpriteHorizontal.spriteName = "char_player_" + 29.ToString();
-                HeadSpriteVertical.spriteName = "char_player_" + 29.ToString();
+                HeadSpriteHorizontal.spriteName = "char_player_29";
+                HeadSpriteVertical.spriteName = "char_player_29";
                 break;
             case 3:
-                HeadSpriteHorizontal.spriteName = "char_player_" + 30.ToString();
-                HeadSpriteVertical.spriteName = "char_player_" + 30.ToString();
+                HeadSpriteHorizontal.spriteName = "char_player_30";
+                HeadSpriteVertical.spriteName = "char_player_30";
                 break;
         }
     }

@@ -214,7 +214,7 @@ public class RetentionGiftLabelController : MonoBehaviour
         }
         else
         {
-            result = 0.ToString() + ":" + secondsPrefix + seconds;
+            result = "0:" + secondsPrefix + seconds;
         }
 
         return result;
@@ -237,7 +237,7 @@ public class RetentionGiftLabelController : MonoBehaviour
     [ContextMenu("обнулить счетчики")]
     public void SetDefault()
     {
-        PlayerPrefs.SetString(RETENTION_GIFT_CURRENT_TIMER_VALUE, 0.ToString());
-        PlayerPrefs.SetString(PRIZE_VALUE, 0.ToString());
+        PlayerPrefs.SetString(RETENTION_GIFT_CURRENT_TIMER_VALUE, "0");
+        PlayerPrefs.SetString(PRIZE_VALUE, "0");
     }
 }

@@ -14,7 +14,7 @@ public class RetentionGiftWindow : MonoBehaviour
     public ParticleSystem Coins;
     public GameObject Crown;
     private const string CHEST_OPEN_ANIMATION_NAME = "Chest_1_Drop";
-    private const String PRIZE_VALUE = "retentionGiftTimer";
+    private const string PRIZE_VALUE = "retentionGiftTimer";
     private const string FIRST_DEATH_SHOW_REWARD = "firstDeathShowReward";
 
     public void Initialize(DateTime nextChestTime)
